@@ -89,7 +89,6 @@ public class FullscreenHouseAdDaikon : MonoBehaviour
             yield return wwwimg;
             
             wwwimg.LoadImageIntoTexture(bannerimg);
-            Time.timeScale = 0f;
 
 			spotid = bannerinfo[0].SelectSingleNode("spotid").InnerText;
 			adid = bannerinfo[0].SelectSingleNode("adid").InnerText;
@@ -100,7 +99,9 @@ public class FullscreenHouseAdDaikon : MonoBehaviour
 
             PlayerPrefs.SetInt("vginstshowtimeout", cur_time + (int.Parse(bannerinfo[0].SelectSingleNode("showtimeout").InnerText ) * 60));
 
+            // The fade reads its step from Time.deltaTime as it starts, so time is paused after it.
             StartCoroutine(OpenAd());
+            Time.timeScale = 0f;
             StartCoroutine(impressionok());
 		}
         else

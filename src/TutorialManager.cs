@@ -543,6 +543,7 @@ public class TutorialManager : MonoBehaviour
         {
             tutorialState++;
         }
+        Save();
     }
 
     /// <summary>

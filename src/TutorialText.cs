@@ -12,6 +12,9 @@ public class TutorialText : MonoBehaviour
 
     public void ShowText()
     {
+        text = "";
+        textlist = TextToShow.Text.ToCharArray();
+        StartCoroutine(TextAnimation());
     }
 
     /// <summary>

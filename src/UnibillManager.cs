@@ -44,6 +44,15 @@ public class UnibillManager : MonoBehaviour {
         }
 	}
 	
+	// Unibiller's events outlive the scene: a destroyed manager must not credit purchases again.
+	void OnDestroy() {
+        Unibiller.onBillerReady -= onBillerReady;
+        Unibiller.onTransactionsRestored -= onTransactionsRestored;
+        Unibiller.onPurchaseCancelled -= onCancelled;
+        Unibiller.onPurchaseFailed -= onFailed;
+        Unibiller.onPurchaseCompleteEvent -= onPurchased;
+	}
+
 	private void onBillerReady(UnibillState state) {
 	}
 	

@@ -8,6 +8,11 @@ public class UnibillPack : MonoBehaviour {
 
     public int index;
     public dfLabel Amount, Price;
+
+    void Start()
+    {
+        SetPack();
+    }
     
     public void SetPack()
     {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WaypointManager : MonoBehaviour {
+	[System.Serializable]
+	public class Line {
+	}
+}
