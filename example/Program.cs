@@ -12,10 +12,13 @@ public static class Program
 {
     const string Help = "commands: Type.Method [args] | frames N | drag X Y DX DY [N] | key NAME [N] | block N | ui | help";
 
-    /// <summary>Starts the ad server, points WWW at it and registers the scenes.</summary>
+    static HouseAdServer server;
+
+    /// <summary>Starts the ad server, points WWW at it and registers the scenes, once.</summary>
     public static HouseAdServer StartHost(int port)
     {
-        HouseAdServer server = new HouseAdServer(port);
+        if (server != null) return server;
+        server = new HouseAdServer(port);
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.port);
         Scenes.Register();
         return server;
