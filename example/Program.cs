@@ -41,7 +41,7 @@ public static class Program
     public static void Run(string[] words)
     {
         if (words.Length == 0) return;
-        int count = words.Length > 1 && words[0] != "block" ? int.Parse(words.Last()) : 1;
+        int count = words.Length > 1 && words[0] != "block" && int.TryParse(words.Last(), out int n) ? n : 1;
         switch (words[0])
         {
             case "help": Console.WriteLine(Help); break;

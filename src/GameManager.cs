@@ -27,6 +27,8 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void Retry() {
+		// Saved first, as the garage does before a race: the new scene's Account loads it.
+		Account.instance.Save();
 		Application.LoadLevelAsync("World");
 	}
 }

@@ -19,7 +19,8 @@ public class TutorialText : MonoBehaviour
 
     /// <summary>
     /// Each character waits 0.03 s and a period waits 0.21 s (seven times as long). A space adds no
-    /// wait, so it appears together with the next letter.
+    /// wait, so it appears together with the next letter. The waits are in real time, so windows shown
+    /// while play is paused still type.
     /// </summary>
     IEnumerator TextAnimation()
     {
@@ -33,11 +34,11 @@ public class TutorialText : MonoBehaviour
             }
             else if (textlist[i].ToString() == ".")
             {
-                yield return new WaitForSeconds(speed * 7);
+                for (float t = 0; t < speed * 7; t += Time.unscaledDeltaTime) yield return new WaitForEndOfFrame();
             }
             else
             {
-                yield return new WaitForSeconds(speed);
+                for (float t = 0; t < speed; t += Time.unscaledDeltaTime) yield return new WaitForEndOfFrame();
             }
         }
         yield return 0;

@@ -176,6 +176,7 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float time;
         public static float deltaTime { get { return frameStep * timeScale; } }
+        public static float unscaledDeltaTime { get { return frameStep; } }
     }
 
     public enum KeyCode { None, Escape, Return, Space, Backspace }
