@@ -248,7 +248,7 @@ public static class Scenes
         menu.BrakeButton = Follow("BrakeButton", upgrade, "BRAKES");
         menu.NitroButton = Follow("NitroButton", upgrade, "NITRO");
         menu.BodyButton = Follow("BodyButton", upgrade, "BODY");
-        menu.thisCamera = Obj("MainCamera", pivot.transform, 0, 3.5f, -5.5f).transform;
+        menu.thisCamera = Obj("MainCamera", pivot.transform, 0, 3, -4.5f).transform;
         garage.UpgradeWindow = Ctl<dfSprite>("UpgradeWindow", null, false);
         garage.UpgradeTitle = Label("UpgradeTitle", garage.UpgradeWindow);
         garage.CarDealerUI = Ctl<dfSprite>("CarDealerUI", null, false);

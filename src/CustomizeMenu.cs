@@ -533,6 +533,7 @@ public class CustomizeMenu : MonoBehaviour
                     x.Variations[curIndex].SetActive(false);
                     x.Variations[prevIndex].SetActive(true);
                 }
+                thisCar.customizeValues.Wheel = prevIndex;
             }
             else if(SpoilerArrows.GetComponent<dfControl>().IsVisible)
             {
@@ -541,6 +542,7 @@ public class CustomizeMenu : MonoBehaviour
                     x.Variations[curIndex].SetActive(false);
                     x.Variations[prevIndex].SetActive(true);
                 }
+                thisCar.customizeValues.Spoiler = prevIndex;
             }
             else if(NeonArrows.GetComponent<dfControl>().IsVisible)
             {
@@ -549,6 +551,7 @@ public class CustomizeMenu : MonoBehaviour
                     x.Variations[curIndex].SetActive(false);
                     x.Variations[prevIndex].SetActive(true);
                 }
+                thisCar.customizeValues.Neon = prevIndex;
             }
         }
 
