@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Help = "commands: Type.Method [args] | frames N | drag X Y DX DY [N] | key NAME [N] | block N | ui | help";
+    const string Help = "commands: Type.Method [args] | frames N | drag X Y DX DY [N] | key NAME [N] | block N | ui | scene | help";
 
     static HouseAdServer server;
 
@@ -46,6 +46,7 @@ public static class Program
         {
             case "help": Console.WriteLine(Help); break;
             case "ui": PrintUI(); break;
+            case "scene": PrintScene(); break;
             case "frames": Engine.Step(count); break;
             case "block":
                 Race race = (Race)UnityEngine.Object.FindObjectOfType(typeof(Race));
@@ -84,11 +85,23 @@ public static class Program
     }
 
     /// <summary>The screen: each control shown (itself and its parents visible), with its text or value.</summary>
-    public static void PrintUI()
+    public static void PrintUI() { PrintRoots(PrintControls); }
+
+    /// <summary>What the camera would show: each active object that is not a control, with its position and angles.</summary>
+    public static void PrintScene() { PrintRoots(PrintObjects); }
+
+    static void PrintRoots(Action<Transform, int> print)
     {
         Console.WriteLine("scene " + Engine.loadedScene + ", time scale " + Time.timeScale);
         foreach (GameObject go in Engine.sceneObjects)
-            if (go.transform.parent == null) PrintControls(go.transform, 0);
+            if (go.transform.parent == null) print(go.transform, 0);
+    }
+
+    static void PrintObjects(Transform t, int depth)
+    {
+        if (!t.gameObject.activeSelf || t.GetComponent<dfControl>() != null) return;
+        Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name + " " + t.position + " " + t.eulerAngles);
+        for (int i = 0; i < t.childCount; i++) PrintObjects(t.GetChild(i), depth + 1);
     }
 
     static void PrintControls(Transform t, int depth)

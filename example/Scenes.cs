@@ -97,7 +97,11 @@ public static class Scenes
         GameObject item = Obj(name, model.transform, x, y, z);
         CustomizableCar.CarPart part = new CustomizableCar.CarPart { Item = item, CamPosition = Obj(name + "Cam", item.transform, x * 2, y + 1.5f, z * 2).transform };
         part.CamPosition.eulerAngles = new Vector3(25, x > 0 ? 270 : x < 0 ? 90 : z > 0 ? 180 : 0, 0);
-        for (int i = 0; i < variations; i++) part.Variations.Add(Obj(name + "Variation" + i, item.transform, x, y, z));
+        for (int i = 0; i < variations; i++)
+        {
+            part.Variations.Add(Obj(name + "Variation" + i, item.transform, x, y, z));
+            part.Variations[i].SetActive(i == 0);
+        }
         return part;
     }
 
@@ -122,7 +126,7 @@ public static class Scenes
         else manager.GameTutorialContainer = container;
         foreach (string window in windows.Split('|'))
         {
-            string[] nameText = window.Split(':');
+            string[] nameText = window.Split(':', 2);
             dfSprite sprite = Ctl<dfSprite>(nameText[0], nameText[0] == "T_TextA" ? null : container, false);
             sprite.gameObject.AddComponent<TutorialText>().TextToShow = Label("Text", sprite, nameText[1]);
             typeof(TutorialManager).GetField(nameText[0]).SetValue(manager, sprite);
@@ -130,7 +134,7 @@ public static class Scenes
         string[] tutorials =
         {
             "TutorialA|CheckTutorial>ShowTutorialTextA",
-            "TutorialA1|CheckTutorial>ExplainControls|Install>ShowTutorialTextB|CheckTutorial>PrisonerRewardScreen",
+            "TutorialA1|CheckTutorial>ExplainControls|Install>ShowTutorialTextB|RaceFinished>PrisonerRewardScreen",
             "TutorialC|startGarage>ExplainCarDealer",
             "TutorialD|startGarage>ExplainUpgrades|startGarage>GangIntroduction|CheckTutorial>ExplainGangRaces|RaceFinished>GangRewardScreen|CheckTutorial>SetDifficultEnemies|RaceFinished>DifficultRaceEndScreen",
             "TutorialE|startGarage>ExplainLadderProgression",
