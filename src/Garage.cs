@@ -49,6 +49,7 @@ public class Garage : MonoBehaviour {
 		TutorialManager tutorialManager = FindObjectOfType(typeof(TutorialManager)) as TutorialManager;
 		tutorialManager.StartTutorialManager();
 		ShowCar(Account.instance.CurrentCar);
+		SetDecals();
 		SetCredits();
 		tutorialManager.CheckTutorial("startGarage");
 	}
@@ -111,6 +112,16 @@ public class Garage : MonoBehaviour {
 		customizeMenu.OpenUpgrade();
 	}
 
+	public void CloseCustomize() {
+		customizeMenu.CloseCustomize();
+		OpacityAnimationHandler(new OpacityOptions(CustomizeUI, GarageUI));
+	}
+
+	public void CloseUpgrade() {
+		customizeMenu.CloseUpgrade();
+		OpacityAnimationHandler(new OpacityOptions(UpgradeUI, GarageUI));
+	}
+
 	public void SelectEngine() {
 		ShowUpgradeWindow("Engine");
 	}
@@ -149,10 +160,17 @@ public class Garage : MonoBehaviour {
 		OpacityAnimationHandler(new OpacityOptions(GarageUI, CarDealerUI));
 	}
 
+	/// <summary>Back to the garage, showing the current car again.</summary>
+	public void CloseCarDealer() {
+		ShowCar(Account.instance.CurrentCar);
+		OpacityAnimationHandler(new OpacityOptions(CarDealerUI, GarageUI));
+	}
+
 	/// <summary>The car shown by the dealer becomes the current car.</summary>
 	public void EquipCar() {
 		Account.instance.CurrentCar = dealerCar;
 		ShowCar(dealerCar);
+		SetDecals();
 		Account.instance.Save();
 	}
 

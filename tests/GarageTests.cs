@@ -121,8 +121,12 @@ public class GarageTests : GameTest
         Assert.True(C.installButton.IsVisible && w.Variations[1].activeSelf && !w.Variations[0].activeSelf);
         Run("CustomizeMenu.Install", "frames 1");
         Assert.True(A.Money == 0 && PlayerPrefs.GetInt("Car0Wheel") == 1 && G.buySound.isPlaying && TutorialManager.instance.T_TextB.IsVisible);
-        Run("CustomizeMenu.Deselect", "frames 80", "CustomizeMenu.CloseCustomize");
-        Assert.True(At(home) && A.Cars[0].customizeValues.Wheel == 1);
+        Run("CustomizeMenu.Deselect", "frames 80", "Garage.CloseCustomize", "frames 20");
+        Assert.True(At(home) && A.Cars[0].customizeValues.Wheel == 1 && !G.CustomizeUI.IsVisible && G.GarageUI.IsVisible);
+        PlayerPrefs.SetInt("tutorialState", 5);
+        Load("Garage");
+        var wheel = A.Cars[0].GarageModel.GetComponent<CustomizableCar>().Wheels[0].Variations;
+        Assert.True(wheel[1].activeSelf && !wheel[0].activeSelf && !wheel[2].activeSelf);
     }
 
     [Fact]
@@ -155,6 +159,8 @@ public class GarageTests : GameTest
         Assert.True(G.UpgradeWindow.IsVisible && At(C.thisCar.currentEngine.CamPosition.position) && G.UpgradeTitle.Text == "Engine");
         Run("CustomizeMenu.Deselect", "frames 80");
         Assert.False(G.UpgradeWindow.IsVisible || C.inCustomize);
+        Run("Garage.CloseUpgrade", "frames 20");
+        Assert.True(!G.UpgradeUI.IsVisible && G.GarageUI.IsVisible);
     }
 
     [Fact]
@@ -193,6 +199,8 @@ public class GarageTests : GameTest
         Run("frames 1", "MessageSystem.GoToCar", "frames 20");
         Assert.True(m.Completed.IsVisible && !m.Timer.IsVisible && G.CarDealerUI.IsVisible && A.Cars[1].GarageModel.activeSelf && !A.Cars[0].GarageModel.activeSelf);
         Assert.Equal("Interceptor 15,000", G.CarDealerName.Text + " " + G.CarDealerPrice.Text);
+        Run("Garage.CloseCarDealer", "frames 20");
+        Assert.True(!G.CarDealerUI.IsVisible && G.GarageUI.IsVisible && A.Cars[0].GarageModel.activeSelf && !A.Cars[1].GarageModel.activeSelf);
     }
 
     [Fact]
