@@ -619,7 +619,7 @@ public class CustomizeMenu : MonoBehaviour
             float angleZ = Mathf.LerpAngle(startRot.z, endRot.z, Mathf.Sin(elapsedTime / speed * (Mathf.PI*0.5f)));
             thisCamera.eulerAngles = new Vector3(angleX, angleY, angleZ);
 
-            elapsedTime += Time.deltaTime;
+            elapsedTime = Mathf.Clamp(elapsedTime + Time.deltaTime, 0, speed);
             yield return new WaitForEndOfFrame();
         }
         yield return null;

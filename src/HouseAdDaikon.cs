@@ -85,7 +85,7 @@ public class HouseAdDaikon : MonoBehaviour {
 		yield return www;
 		
 		if(IsWebLink(www.text)) {
-			Application.OpenURL(www.text);
+			Application.OpenURL(www.text.Trim());
 		}
 	}
 

@@ -55,9 +55,8 @@ public class TouchCameraOrbit : MonoBehaviour {
 				// Pitch uses local space and yaw world space so the camera does not roll.
 				transform.Rotate( -v , 0, 0, Space.Self);
 				
-				// Idle spin direction follows the sign of the vertical drag, not the horizontal
-				// one.
-				lastHorizontal = Mathf.Sign(delta.y);
+				// Idle spin direction follows the sign of the horizontal drag.
+				lastHorizontal = Mathf.Sign(delta.x);
 			}
 		} else {	
 			

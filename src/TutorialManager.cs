@@ -501,6 +501,8 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public void Close()
     {
+        // Time runs again before the fade-out starts, since the fade reads its step from Time.deltaTime.
+        Time.timeScale = 1;
         if (CurrentTutorial != null)
         {
             if(GarageTutorialContainer != null)
@@ -520,7 +522,6 @@ public class TutorialManager : MonoBehaviour
             IncreaseState();
         }
 
-        Time.timeScale = 1;
         if (GameManager.instance != null)
         {
             GameManager.instance.audioListener.enabled = true;

@@ -75,8 +75,9 @@ public class HouseAdServer
             int ad = BannerAdFor(q["s"]);
             text = "banner-vg-http://ads.example/click.php?ad=" + ad + "-vg-http://ads.example/banner" + ad + ".png";
         }
+        // The link comes as a line of text, its newline included.
         else if (uri.AbsolutePath == "/click.php" && q.ContainsKey("givelink"))
-            text = Ads[int.Parse(q["ad"])][1];
+            text = Ads[int.Parse(q["ad"])][1] + "\n";
         else if (uri.AbsolutePath == "/loadbanner.php" && q.ContainsKey("load"))
         {
             // Ads for the asking app itself are left out; past the list's end the answer is "zero".

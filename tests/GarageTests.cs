@@ -53,10 +53,10 @@ public class GarageTests : GameTest
             Assert.Equal((i <= 2) + " " + (i < 2), L.CareerGangs[i].IsEnabled + " " + L.CareerGangs[i].transform.GetChild(0).GetComponent<dfControl>().IsVisible);
         Assert.Equal(GS.GangRace, A.gameState);
         A.LevelCareer = 12;
-        Run("LevelSelect.SelectCareer");
-        Assert.Equal(GS.BossRace, A.gameState);
+        Run("LevelSelect.showLevelSelect", "LevelSelect.SelectCareer");
+        Assert.True(A.gameState == GS.BossRace && L.CareerGangs[2].IsEnabled && !L.CareerGangs[3].IsEnabled);
         Assert.Equal(new[] { 1, 1, 0.4f, 0, 0 }, L.Stars.ConvertAll(s => (float)Math.Round(s.Value, 3)));
-        Assert.Equal("1,700 Gang Challenge: Iron Fists", L.ModeReward.Text + " " + L.ModeName.Text);
+        Assert.Equal("1,700 Gang Challenge: Night Wolves", L.ModeReward.Text + " " + L.ModeName.Text);
         A.LevelTimed = 5;
         Run("LevelSelect.SelectTimedRace");
         Assert.Equal(GS.TakedownRace, A.gameState);
@@ -97,9 +97,9 @@ public class GarageTests : GameTest
         Load("Garage");
         A.LevelCareer = 4; A.Money = 750; A.Fuel = 0;
         Run("LevelSelect.SelectCareer", "LevelSelect.PlayRace", "frames 20");
-        Assert.True(L.BossSmackTalk[1].IsVisible && TutorialManager.instance.GarageTutorialContainer.IsVisible && !L.OneTimePurchaseScreen.IsVisible);
+        Assert.True(L.BossSmackTalk[0].IsVisible && TutorialManager.instance.GarageTutorialContainer.IsVisible && !L.OneTimePurchaseScreen.IsVisible);
         Run("LevelSelect.CloseSmackTalk", "frames 20");
-        Assert.True(!L.BossSmackTalk[1].IsVisible && L.OneTimePurchaseScreen.IsVisible);
+        Assert.True(!L.BossSmackTalk[0].IsVisible && L.OneTimePurchaseScreen.IsVisible);
         Run("LevelSelect.PurchaseOption3", "frames 20");
         Assert.True(G.GoToShop.IsVisible && !A.OneTimePurchases[2].Bought);
         Run("LevelSelect.PurchaseOption2", "LevelSelect.StartGame", "frames 20");
@@ -181,6 +181,10 @@ public class GarageTests : GameTest
         float y = pivot.eulerAngles.y;
         Engine.Step(60);
         Assert.Equal(y + 3, pivot.eulerAngles.y, 3);
+        Run("drag 480 320 -4 1");
+        y = pivot.eulerAngles.y;
+        Engine.Step(60);
+        Assert.Equal(y - 3, pivot.eulerAngles.y, 3);
         Run("drag 480 320 -1 -10 30");
         Assert.Equal(88, pivot.eulerAngles.x);
         Vector3 e = pivot.eulerAngles;
