@@ -515,8 +515,8 @@ public class TutorialManager : MonoBehaviour
                 GameTutorialContainer.IsVisible = false;
             }
 
-            StartCoroutine(FadeOutOpacityAnimation(CurrentTutorial));
             CurrentTutorial.IsVisible = false;
+            StartCoroutine(FadeOutOpacityAnimation(CurrentTutorial));
             CurrentTutorial = null;
             
             IncreaseState();
