@@ -127,33 +127,33 @@ public class LevelSelect : MonoBehaviour {
 	}
 
 	public void SelectCareer(){
-		int gang = 0;
+		int slot = 0;
 
 
 		if (Account.instance.LevelCareer == 1) {
-			gang = 0;
+			slot = 0;
 		}
 		else if (Account.instance.LevelCareer > 0)
 		{
 			// Position inside the current gang's four levels, e.g. LevelCareer 4 gives 3 and 5
 			// gives 0. Level 1 also gives 0.
-			gang = (Account.instance.LevelCareer - 1) % 4;
+			slot = (Account.instance.LevelCareer - 1) % 4;
 
 		}
 		else
 		{
-			gang = Account.instance.LevelCareer % 4;
+			slot = Account.instance.LevelCareer % 4;
 		}
 
-		// One star per five levels, filled left to right. With MaxLevel 25 and level 12, num is
-		// 2.4, giving stars 1, 1, 0.4, 0, 0. Stars must hold at least five bars.
+		// One star per five levels, filled left to right. With MaxLevel 25 and level 12, filledStars
+		// is 2.4, giving stars 1, 1, 0.4, 0, 0. Stars must hold at least five bars.
 		int MaxStars = Account.instance.MaxLevel/5;
 
-		float num = MaxStars * ((float)Account.instance.LevelCareer/Account.instance.MaxLevel);
+		float filledStars = MaxStars * ((float)Account.instance.LevelCareer/Account.instance.MaxLevel);
 
 		for (int i = 0; i < 5; i++) {
-			Stars[i].Value = Mathf.Clamp (num, 0, 1);
-			num--;
+			Stars[i].Value = Mathf.Clamp (filledStars, 0, 1);
+			filledStars--;
 		}
 
 		// Reward grows linearly with the mode's level.
@@ -175,9 +175,9 @@ public class LevelSelect : MonoBehaviour {
 		currentGlow.IsVisible = true;
 
 		// Slot 3 of each gang is the boss race.
-		if (gang < 3) {
+		if (slot < 3) {
 			Account.instance.gameState = Account.GameState.GangRace;
-		} else if(gang == 3){
+		} else if(slot == 3){
 			Account.instance.gameState = Account.GameState.BossRace;
 		}
 	}
@@ -187,10 +187,10 @@ public class LevelSelect : MonoBehaviour {
 		ModeExplanation.Text = "Race against the clock!";
 
 		int MaxStars = Account.instance.MaxLevel/5;
-		float num = MaxStars * (((float)Account.instance.LevelTimed)/Account.instance.MaxLevel);
+		float filledStars = MaxStars * (((float)Account.instance.LevelTimed)/Account.instance.MaxLevel);
 		for (int i = 0; i < 5; i++) {
-			Stars[i].Value = Mathf.Clamp (num, 0, 1);
-			num--;
+			Stars[i].Value = Mathf.Clamp (filledStars, 0, 1);
+			filledStars--;
 		}
 
 		int reward = Account.instance.baseReward + Account.instance.RewardPerLevel * Account.instance.LevelTimed;
@@ -216,11 +216,11 @@ public class LevelSelect : MonoBehaviour {
 		ModeExplanation.Text = "Cross the finish line alive!";
 
 		int MaxStars = Account.instance.MaxLevel/5;
-		float num = MaxStars * ((float)Account.instance.LevelMarked/Account.instance.MaxLevel);
+		float filledStars = MaxStars * ((float)Account.instance.LevelMarked/Account.instance.MaxLevel);
 
 		for (int i = 0; i < 5; i++) {
-			Stars[i].Value = Mathf.Clamp (num, 0, 1);
-			num--;
+			Stars[i].Value = Mathf.Clamp (filledStars, 0, 1);
+			filledStars--;
 		}
 
 		int reward = Account.instance.baseReward + Account.instance.RewardPerLevel * Account.instance.LevelMarked;

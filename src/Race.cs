@@ -76,7 +76,7 @@ public class Race: MonoBehaviour
 
         //find out place of current blockobject
 
-        List<int> beforeTransform = new List<int>(surroundingBlocks);
+        List<int> previousBlocks = new List<int>(surroundingBlocks);
 
         surroundingBlocks.Clear();
         surroundingBlocks.Add(CurrentBlock.thisBlock.index);
@@ -115,16 +115,16 @@ public class Race: MonoBehaviour
 
         // Collects the blocks that were active before but are now outside the window. Their NPCs
         // are despawned and their lists emptied.
-        List<int> InCommon = new List<int>();
-        for (int i = 0; i < beforeTransform.Count; i++)
+        List<int> droppedBlocks = new List<int>();
+        for (int i = 0; i < previousBlocks.Count; i++)
         {
-            if (!surroundingBlocks.Contains(beforeTransform[i]))
+            if (!surroundingBlocks.Contains(previousBlocks[i]))
             {
-                InCommon.Add(beforeTransform[i]);
+                droppedBlocks.Add(previousBlocks[i]);
             }
         }
 
-        foreach (int index in InCommon)
+        foreach (int index in droppedBlocks)
         {
             foreach (var n in Blocks[index].thisBlock.NPCs)
             {
