@@ -320,7 +320,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Wheel = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 
     public void PreviousWheel()
@@ -344,7 +344,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Wheel = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 	
 	public void SelectNeon()
@@ -383,7 +383,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Neon = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 
     public void PreviousNeon()
@@ -407,7 +407,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Neon = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 
     public void SelectSpoiler()
@@ -446,7 +446,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Spoiler = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 
     public void PreviousSpoiler()
@@ -470,7 +470,7 @@ public class CustomizeMenu : MonoBehaviour
         thisCar.customizeValues.Spoiler = value;
         curIndex = value;
 
-        installButton.IsVisible = value == prevIndex ? false : true;
+        installButton.IsVisible = value != prevIndex;
     }
 
     public void Install()

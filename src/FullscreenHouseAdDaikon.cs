@@ -84,7 +84,7 @@ public class FullscreenHouseAdDaikon : MonoBehaviour
         {
             
             WWW wwwimg = new WWW(bannerinfo[0].SelectSingleNode("image").InnerText);
-            bannerimg = new Texture2D(960, 640, TextureFormat.RGB24, false); ;
+            bannerimg = new Texture2D(960, 640, TextureFormat.RGB24, false);
            
             yield return wwwimg;
             

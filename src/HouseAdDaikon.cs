@@ -34,9 +34,9 @@ public class HouseAdDaikon : MonoBehaviour {
 		// the image URL.
 		string[]arr = www.text.Split(new string[]{"-vg-"},System.StringSplitOptions.None);
 		
-		bannerurl = arr[1].ToString();
+		bannerurl = arr[1];
 		
-		www = new WWW(arr[2].ToString());
+		www = new WWW(arr[2]);
 		
 		// Starting size only; LoadImageIntoTexture replaces the size and format with those of the
 		// downloaded image.

@@ -71,7 +71,7 @@ public class LevelSelect : MonoBehaviour {
 		Garage.instance.OpacityAnimationHandler (new Garage.OpacityOptions (Garage.instance.GarageUI, LevelSelectUI));
 		// Each gang spans four career levels, e.g. LevelCareer 9 gives gang 2. Gangs up to that
 		// one are enabled; the first child shows only on gangs before it.
-		int maxCareer = Mathf.FloorToInt ((Account.instance.LevelCareer - 1) / 4);
+		int maxCareer = (Account.instance.LevelCareer - 1) / 4;
 		for (int i = 0; i < CareerGangs.Count; i++) {
 			if(i <= maxCareer){
 				CareerGangs[i].Enable();
@@ -161,7 +161,7 @@ public class LevelSelect : MonoBehaviour {
 
 		ModeReward.Text = Account.instance.ConvertMoney(reward);
 		// Career needs an entry for every (LevelCareer-1)/4 the player can reach.
-		ModeName.Text = "Gang Challenge: " + Account.instance.Career[Mathf.FloorToInt((Account.instance.LevelCareer-1)/4)].Name;
+		ModeName.Text = "Gang Challenge: " + Account.instance.Career[(Account.instance.LevelCareer-1)/4].Name;
 		ModeExplanation.Text = "Win races against a gang and challenge the leader to advance your career!";
 		if (!ModeDescription.IsVisible) {
 			ModeDescription.IsVisible = true;
@@ -248,7 +248,7 @@ public class LevelSelect : MonoBehaviour {
 	public void PlayRace(){
 		if (Account.instance.gameState == Account.GameState.BossRace) {
 			TutorialManager.instance.GarageTutorialContainer.IsVisible = true;
-			int maxCareer = Mathf.FloorToInt ((Account.instance.LevelCareer - 1) / 4);
+			int maxCareer = (Account.instance.LevelCareer - 1) / 4;
 			// BossSmackTalk is indexed by gang, so it needs one dialog per gang. The purchase
 			// screen opens after it closes.
 			Garage.instance.OpacityAnimationHandler(new Garage.OpacityOptions(null,BossSmackTalk[maxCareer]));
@@ -259,7 +259,7 @@ public class LevelSelect : MonoBehaviour {
 	}
 
 	public void CloseSmackTalk(){
-		int maxCareer = Mathf.FloorToInt ((Account.instance.LevelCareer - 1) / 4);
+		int maxCareer = (Account.instance.LevelCareer - 1) / 4;
 		BossSmackTalk [maxCareer].IsVisible = false;
 		TutorialManager.instance.GarageTutorialContainer.IsVisible = false;
 		OpenOneTimPurchaseScreen ();

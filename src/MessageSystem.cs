@@ -39,7 +39,7 @@ public class MessageSystem : MonoBehaviour
 			}
 			else{
 				// Shows minutes:seconds, e.g. 125 seconds remaining gives "2:05".
-				Timer.Text = "[color #ffcc00]" + String.Format("{0:0}:{1:00}", Mathf.Floor(timeRemaining/(60)), Mathf.Floor(timeRemaining%60)) + "[/color]";
+				Timer.Text = "[color #ffcc00]" + String.Format("{0:0}:{1:00}", Mathf.Floor(timeRemaining/60), Mathf.Floor(timeRemaining%60)) + "[/color]";
 			}
 		}
 

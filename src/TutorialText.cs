@@ -28,11 +28,11 @@ public class TutorialText : MonoBehaviour
         {
             text = text.Insert(i, textlist[i].ToString());
             TextToShow.Text = text;
-            if (textlist[i].ToString() == " ")
+            if (textlist[i] == ' ')
             {
 
             }
-            else if (textlist[i].ToString() == ".")
+            else if (textlist[i] == '.')
             {
                 for (float t = 0; t < speed * 7; t += Time.unscaledDeltaTime) yield return new WaitForEndOfFrame();
             }
