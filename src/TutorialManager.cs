@@ -586,47 +586,45 @@ public class TutorialManager : MonoBehaviour
 
     private IEnumerator FadeInOpacityAnimation(dfControl item)
     {
-        dfControl to = item;
         // The step is fixed from the frame the fade starts. At 60 fps it is about 0.0167 / 0.3 ≈
         // 0.056 per frame, so the fade takes about 18 frames, or 0.3 s.
         float speed = Time.deltaTime / 0.3f;
 
-        if (to != null)
+        if (item != null)
         {
-            to.Opacity = 0;
-            to.IsVisible = true;
+            item.Opacity = 0;
+            item.IsVisible = true;
 
-            while (to.Opacity <= 0.99)
+            while (item.Opacity <= 0.99)
             {
 
-                to.Opacity += speed;
+                item.Opacity += speed;
                 // WaitForEndOfFrame keeps yielding while Time.timeScale is 0, so fades still run
                 // while play is paused.
                 yield return new WaitForEndOfFrame();
             }
-            to.Opacity = 1;
+            item.Opacity = 1;
         }
         yield return null;
     }
 
     private IEnumerator FadeOutOpacityAnimation(dfControl item)
     {
-        dfControl to = item;
         float speed = Time.deltaTime / 0.3f;
-        if (to != null)
+        if (item != null)
         {
-            to.IsVisible = true;
-            to.Opacity = 1;
+            item.IsVisible = true;
+            item.Opacity = 1;
 
-            while (to.Opacity >= 0.01)
+            while (item.Opacity >= 0.01)
             {
-                to.Opacity -= speed;
+                item.Opacity -= speed;
                 yield return new WaitForEndOfFrame();
             }
-            to.IsVisible = false;
+            item.IsVisible = false;
             // Opacity is reset to 1 after hiding, so the next time the window is shown it does not
             // start transparent.
-            to.Opacity = 1;
+            item.Opacity = 1;
         }
         yield return null;
     }
