@@ -307,7 +307,7 @@ public class UnibillManager : MonoBehaviour {
     {
         // Money must exceed the fuel price. An exact balance opens the go-to-shop prompt instead
         // of refuelling.
-        if (Account.instance.Money - (Account.instance.GetFuelPrice()) > 0)
+        if (Account.instance.Money - Account.instance.GetFuelPrice() > 0)
         {
             Account.instance.Money -= Account.instance.GetFuelPrice();
             Account.instance.Fuel = 10;

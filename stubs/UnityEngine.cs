@@ -158,7 +158,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static float Sign(float f) { return f >= 0 ? 1 : -1; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static float LerpAngle(float a, float b, float t)
