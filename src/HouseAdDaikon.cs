@@ -91,7 +91,7 @@ public class HouseAdDaikon : MonoBehaviour {
 
 	private static bool IsWebLink(string link) {
 		System.Uri uri;
-		// Trim first, since a trailing newline in the reply would otherwise reach OpenURL.
+		// Trimmed as LoadSite trims the link it opens, so a trailing newline in the reply passes the check.
 		if(string.IsNullOrEmpty(link) || !System.Uri.TryCreate(link.Trim(), System.UriKind.Absolute, out uri)) {
 			return false;
 		}
